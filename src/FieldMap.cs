@@ -1,7 +1,4 @@
 using UnityEngine;
-using BlueGraph;
-using Condition;
-using ActionDecide;
 
 
 //Unit

@@ -1,0 +1,76 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+// The tests share the engine's and the game's static state.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Drives the game as the start does: a launch on a PlayerPrefs file of the test's own, then the
+/// typed commands.
+/// </summary>
+static class Game
+{
+    public static void Launch(bool _test = false)
+    {
+        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json"));
+        Relaunch(_test);
+    }
+
+    // A new launch that keeps the saved values.
+    public static void Relaunch(bool _test = false)
+    {
+        User.IsTutorialFinished = false;
+        User.HelpBattleMode = false;
+        Scenes.Test = _test;
+        Scenes.Register();
+        Engine.Launch("Title");
+    }
+
+    // Main with the tutorial finished: Title's skip, then Main's.
+    public static void ToMain(bool _test = false)
+    {
+        Launch(_test);
+        Click("SkipTutorialButton");
+        Click("SkipTutorialButton");
+    }
+
+    public static string[] Show()
+    {
+        return Shell.Run("show").Split('\n');
+    }
+
+    public static bool Shows(string _line)
+    {
+        return Show().Contains(_line);
+    }
+
+    public static void Click(string _name)
+    {
+        Assert.Equal(string.Empty, Shell.Run("click " + _name));
+    }
+
+    public static void Frames(int _count)
+    {
+        Shell.Run("frames " + _count);
+    }
+
+    public static T Find<T>(string _name)
+    {
+        return Engine.Objects.First(_each => _each.name == _name).GetComponent<T>();
+    }
+
+    public static string Text(string _name)
+    {
+        return Find<Text>(_name).text;
+    }
+
+    // A program saved for the player.
+    public static void SaveProgram(AI _ai)
+    {
+        User.GetInstance().ai_string = _ai.GetJson();
+        User.GetInstance().Save();
+    }
+}
