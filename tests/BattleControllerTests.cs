@@ -20,9 +20,10 @@ public class BattleControllerTests
         return ai.GetJson();
     }
 
+    // From a CPUDataBase of its own, as other tests change the shared one.
     static string Cpu(int _id)
     {
-        return CPUDataBase.GetInstance().cpuList[_id];
+        return new UnityEngine.GameObject("CPUDataBase").AddComponent<CPUDataBase>().cpuList[_id];
     }
 
     static LogController Fight(string _player, string _cpu, out int _result)

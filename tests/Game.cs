@@ -37,6 +37,33 @@ static class Game
         Click("SkipTutorialButton");
     }
 
+    // A scene load as a script makes it, then the frame it takes effect in and the scene's first.
+    public static void Load(string _scene)
+    {
+        UnityEngine.SceneManagement.SceneManager.LoadScene(_scene);
+        Frames(2);
+    }
+
+    // Frames until the condition holds, at most _max of them.
+    public static void FramesUntil(Func<bool> _done, int _max = 5000)
+    {
+        for (int i = 0; i < _max && !_done(); i++)
+        {
+            Engine.Frame();
+        }
+        Assert.True(_done());
+    }
+
+    // Presses the text button until the condition holds.
+    public static void PressTextUntil(Func<bool> _done)
+    {
+        FramesUntil(() =>
+        {
+            Click("TextButton");
+            return _done();
+        }, 10);
+    }
+
     public static string[] Show()
     {
         return Shell.Run("show").Split('\n');
