@@ -13,9 +13,13 @@ using UnityEngine.UI;
 /// </summary>
 static class Game
 {
+    static string prefsFile;
+
     public static void Launch(bool _test = false)
     {
-        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json"));
+        if (prefsFile != null) File.Delete(prefsFile);
+        prefsFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", prefsFile);
         Relaunch(_test);
     }
 
