@@ -20,6 +20,8 @@ public class BattleController
     const int CASTLE_HP = 400;
     const int CASTLE_AT = 0;
     const int CASTLE_DIFF = 0;
+    // The CPU moves first.
+    static readonly int[] TURN_ORDER = { CPU, PLAYER };
 
     public LogController log = new LogController();
 
@@ -48,14 +50,14 @@ public class BattleController
         {
             // Both select before either performs, so a guard chosen this turn already counts.
             List<int[]> route = new List<int[]>();
-            foreach (int side in new int[] { CPU, PLAYER })
+            foreach (int side in TURN_ORDER)
             {
                 if (_fieldMap.UnitList[side].IsDead) continue;
                 List<int[]> selected = _fieldMap.UnitList[side].SelectTargetAction(_fieldMap);
                 if (side == PLAYER) route = selected;
             }
             List<LogElement> turn = new List<LogElement>();
-            foreach (int side in new int[] { CPU, PLAYER })
+            foreach (int side in TURN_ORDER)
             {
                 Act(_fieldMap, _fieldMap.UnitList[side]);
                 turn.Add(GetLogElement(_fieldMap, side, _fieldMap.UnitList[side].GetCommandText()));
