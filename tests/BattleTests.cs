@@ -11,13 +11,6 @@ public class BattleTests
 {
     static readonly Color YELLOW = new Color(1f, 1f, 0.78431374f, 1f);
 
-    static AI Program(string _target, string _action)
-    {
-        AI ai = new AI();
-        ai.SetActionBlock(0, 0, new ActionBlock(_target, _action));
-        return ai;
-    }
-
     // Every line shown on the way to the result, at x8.
     static HashSet<string> WatchToResult()
     {
@@ -41,7 +34,7 @@ public class BattleTests
     public void StageBattleIsReplayedToItsResultAndRecordsTheClear()
     {
         Game.ToMain();
-        AI program = Program("enemy", "attack");
+        AI program = Game.OneAction("enemy", "attack");
         Game.SaveProgram(program);
         Game.Click("QuestButton#0");
         HashSet<string> seen = WatchToResult();
@@ -97,7 +90,7 @@ public class BattleTests
     public void TutorialBattleHidesTheExitsUntilItsResultAndBackFinishesTheTutorial()
     {
         Game.Launch();
-        Game.SaveProgram(Program("enemy_castle", "attack"));
+        Game.SaveProgram(Game.OneAction("enemy_castle", "attack"));
         Game.Load("Main");
         Game.Click("TutorialBattleButton");
         Assert.False(Game.Shows("button BackButton: 戻る"));
@@ -117,7 +110,7 @@ public class BattleTests
     public void HelpBattleFightsAnEmptyProgramThenItsGuideLeadsToCraftOrBack()
     {
         Game.ToMain();
-        Game.SaveProgram(Program("enemy_castle", "attack"));
+        Game.SaveProgram(Game.OneAction("enemy_castle", "attack"));
         User.GetInstance().SetOneAIClearCount(3);
         Game.Click("HelpBattleButton");
         Game.Click("BattleButton[3]");

@@ -98,6 +98,14 @@ static class Game
         return Find<Text>(_name).text;
     }
 
+    // A program of one action block, at (0,0).
+    public static AI OneAction(string _target, string _action)
+    {
+        AI ai = new AI();
+        ai.SetActionBlock(0, 0, new ActionBlock(_target, _action));
+        return ai;
+    }
+
     // A program saved for the player.
     public static void SaveProgram(AI _ai)
     {

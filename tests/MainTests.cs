@@ -9,13 +9,6 @@ using UnityEngine;
 /// </summary>
 public class MainTests
 {
-    static AI AttackEnemy()
-    {
-        AI ai = new AI();
-        ai.SetActionBlock(0, 0, new ActionBlock("enemy", "attack"));
-        return ai;
-    }
-
     [Fact]
     public void StageButtonsAreNamedForEachCpuAndLoadItsBattle()
     {
@@ -76,7 +69,7 @@ public class MainTests
     public void QuickRunMarksEachStageAndKeepsTheBestCount()
     {
         Game.ToMain();
-        Game.SaveProgram(AttackEnemy());
+        Game.SaveProgram(Game.OneAction("enemy", "attack"));
         Game.Click("HighSpeedBattleModeButton");
 
         // Attacking the enemy beats only the castle attacker before time is up.
@@ -90,9 +83,7 @@ public class MainTests
     public void QuickRunWinningEveryMatchShowsTheCompletePanel()
     {
         Game.ToMain();
-        AI castleAttack = new AI();
-        castleAttack.SetActionBlock(0, 0, new ActionBlock("enemy_castle", "attack"));
-        Game.SaveProgram(castleAttack);
+        Game.SaveProgram(Game.OneAction("enemy_castle", "attack"));
         // CPUs that only wait: the mirror's name is changed so that it stops copying the player.
         CPUDataBase cpu = CPUDataBase.GetInstance();
         for (int i = 0; i < cpu.cpuList.Count; i++)
@@ -113,7 +104,7 @@ public class MainTests
     public void TestBuildDataResetDeletesTheSavedPrograms()
     {
         Game.ToMain(true);
-        Game.SaveProgram(AttackEnemy());
+        Game.SaveProgram(Game.OneAction("enemy", "attack"));
         PlayerPrefs.SetString("AI_DATA_CPU1", new AI().GetJson());
 
         Game.Click("DataResetButton");

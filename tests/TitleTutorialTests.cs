@@ -70,9 +70,7 @@ public class TitleTutorialTests
     public void TutorialReplayResetsTheProgramAndItsSkipReturnsToMain()
     {
         Game.ToMain();
-        AI ai = new AI();
-        ai.SetActionBlock(0, 0, new ActionBlock("enemy", "attack"));
-        Game.SaveProgram(ai);
+        Game.SaveProgram(Game.OneAction("enemy", "attack"));
 
         Game.Click("TutorialButton");
         Assert.Equal("Tutorial", Engine.SceneName);
