@@ -570,7 +570,7 @@ public class AIContainerController : MonoBehaviour {
         {
             AIObject.SetIfBlock(_y, _x, _ib);
             // A container whose arrow index is negative gets its arrows set up through InitSet.
-            if (ButtonListContainer[_y, _x].currentTrueArrow < 0 || ButtonListContainer[_y, _x].currentTrueArrow < 0)
+            if (ButtonListContainer[_y, _x].currentTrueArrow < 0 || ButtonListContainer[_y, _x].currentFalseArrow < 0)
             {
                 ButtonListContainer[_y, _x].InitSet(ButtonListContainer);
             }

@@ -308,7 +308,7 @@ public class Unit :ObjectBase {
 
     //対象の値を割合で取得する
     private int GetParsent(Target _targetObj, string _paramType) {
-        switch (_targetObj.GetType().ToString()) {
+        switch (_targetObj?.GetType().ToString()) {
             case "Timer":
                 return (((Timer)_targetObj).turn * 100) / ((Timer)_targetObj).initTurn;
             case "Unit":
@@ -332,7 +332,7 @@ public class Unit :ObjectBase {
     //前回行動を比較する
     private bool ComparisonPreviousAction(Target _targetObj,string _previousTarget, string _previousAction) {
         //ユニット取得
-        switch (_targetObj.GetType().ToString()) {
+        switch (_targetObj?.GetType().ToString()) {
             case "Unit":
                 //処理継続
                 break;
@@ -351,10 +351,15 @@ public class Unit :ObjectBase {
             return false;
         }
 
-        ObjectBase target = (ObjectBase)unit.target;
+        // A unit that chose no soldier or castle, such as one that waited with no target, matches
+        // no previous target.
+        ObjectBase target = unit.target as ObjectBase;
+        if (target == null) {
+            return false;
+        }
 
         // Castles share their side's id, so "enemy" matches the enemy soldier and the enemy castle
-        // alike. unit.target must be a non-null ObjectBase here.
+        // alike.
         if (_previousTarget == "enemy" && (target.id+1) % 2 == unit.id) {
             return true;
         }
@@ -388,14 +393,16 @@ public class Unit :ObjectBase {
         int leftValue=0;
         int rightValue=0;
 
-        switch (_targetObj.GetType().ToString()) {
+        // A soldier may be compared with a castle: both have hit points. What is not a soldier or
+        // a castle counts as 0.
+        switch (_targetObj?.GetType().ToString()) {
             case "Unit":
                 leftValue = ((Unit)_targetObj).hp;
-                rightValue = ((Unit)_comparisonObj).hp;
+                rightValue = (_comparisonObj as ObjectBase)?.hp ?? 0;
                 break;
             case "Castle":
                 leftValue = ((Castle)_targetObj).hp;
-                rightValue = ((Castle)_comparisonObj).hp;
+                rightValue = (_comparisonObj as ObjectBase)?.hp ?? 0;
                 break;
         }
 
@@ -514,9 +521,10 @@ public class Unit :ObjectBase {
         }
         string str = string.Empty;
 
-        // target must be an ObjectBase, since obj is used without a null check.
+        // obj is null when the target is the timer, which a walk that leaves the grid after a
+        // timer condition keeps; its action is then "wait", which does not use obj.
         ObjectBase obj = target as ObjectBase;
-        switch (obj.GetType().ToString()) {
+        switch (obj?.GetType().ToString()) {
             case "Unit":
                 // Guard counts only if the target's action is already "guard" when this runs, so
                 // both units should select before either performs.

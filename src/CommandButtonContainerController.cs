@@ -119,12 +119,12 @@ public class CommandButtonContainerController : MonoBehaviour
     public void SetNewArrow(int _n, bool _flag, CommandButtonContainerController[,] _buttonListContainerList)
     {
         // Hide the old image first, because SetArrow may set -1 and return without touching any
-        // image.
-        if(_flag && currentTrueArrow >= 0)
+        // image. An image that both arrows share stays, as the other arrow still uses it.
+        if(_flag && currentTrueArrow >= 0 && currentTrueArrow != currentFalseArrow)
         {
             ArrowImageList[currentTrueArrow].enabled = false;
         }
-        else if (!_flag && currentFalseArrow >= 0)
+        else if (!_flag && currentFalseArrow >= 0 && currentFalseArrow != currentTrueArrow)
         {
             ArrowImageList[currentFalseArrow].enabled = false;
         }

@@ -126,7 +126,7 @@ public class ParamSettingController : MonoBehaviour {
         // A negative arrow means it is unset. In that case InitSet is run on the container for
         // this block.
         if(aIContainerController.ButtonListContainer[currentBlock[0],currentBlock[1]].currentTrueArrow < 0 ||
-            aIContainerController.ButtonListContainer[currentBlock[0],currentBlock[1]].currentTrueArrow < 0)
+            aIContainerController.ButtonListContainer[currentBlock[0],currentBlock[1]].currentFalseArrow < 0)
         {
             aIContainerController.ButtonListContainer[currentBlock[0],currentBlock[1]].InitSet(aIContainerController.ButtonListContainer);
         }

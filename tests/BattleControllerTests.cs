@@ -88,6 +88,32 @@ public class BattleControllerTests
     }
 
     [Fact]
+    public void ConditionsOnAWaitingUnitOrTheTimerAndASoldierAgainstACastleDecide()
+    {
+        // The empty CPU program waits with no target.
+        string previousWait = Program(
+            (0, 0, If("enemy_soldier", "action", "previous", "enemy", "wait")),
+            (0, 1, new ActionBlock("self", "guard")),
+            (1, 0, new ActionBlock("enemy_castle", "attack")));
+        Assert.Equal("敵城:攻撃", Fight(previousWait, new AI().GetJson(), out _).elementList[1][1].command);
+
+        string soldierBelowCastle = Program(
+            (0, 0, If("self", "hp", "castle", "<", "enemy_castle")),
+            (0, 1, new ActionBlock("enemy_castle", "attack")),
+            (1, 0, new ActionBlock("self", "guard")));
+        Assert.Equal("敵城:攻撃", Fight(soldierBelowCastle, new AI().GetJson(), out _).elementList[1][1].command);
+
+        // A walk that leaves the grid after a timer condition waits.
+        AI timerRow = new AI();
+        for (int row = 0; row < 5; row++)
+        {
+            timerRow.SetIfBlock(0, row, If("timer", "turn", "min_max", "0", "100"));
+        }
+        LogController log = Fight(timerRow.GetJson(), new AI().GetJson(), out _);
+        Assert.Equal("待機", log.elementList[1][1].command);
+    }
+
+    [Fact]
     public void TimeUpIsJudgedByCastleHpThenLifeThenDraw()
     {
         string guardWhenAhead = Program(

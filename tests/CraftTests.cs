@@ -134,6 +134,32 @@ public class CraftTests
     }
 
     [Fact]
+    public void DecidingAConditionWhoseFalseArrowIsUnsetSetsItAgain()
+    {
+        ToCraft(0);
+        // A block below that points up leaves (0,0) no false arrow.
+        Game.Click("commandButton#5");
+        Game.Click("IfSelectButton");
+        Game.Click("ConditionButton#0");
+        Game.Click("commandButton#5");
+        Game.Click("ArrowSettingButton");
+        Game.Click("TrueArrow#0");
+        Game.Click("DecideButton");
+        Game.Click("commandButton#0");
+        Game.Click("IfSelectButton");
+        Game.Click("ConditionButton#2");
+        Game.Click("DecideButton");
+        Assert.Equal(new int[] { 2 }, Arrows(0, 0));
+
+        Game.Click("commandButton#5");
+        Game.Click("DeleteButton");
+        Game.Click("commandButton#0");
+        Game.Click("ParamSettingButton");
+        Game.Click("DecideButton");
+        Assert.Equal(new int[] { 2, 4 }, Arrows(0, 0));
+    }
+
+    [Fact]
     public void ChoicesGrowWithTheClearCountAndDetailModeExplainsInsteadOfPlacing()
     {
         ToCraft(0);
