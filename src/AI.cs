@@ -101,7 +101,7 @@ public class AI
     private void GenerateFrom(string _json_str)
     {
         JsonNode json = JsonNode.Parse(_json_str);
-        var jBlockList = json["blockList"] as JsonNode;
+        var jBlockList = json["blockList"];
         // Entries fill slots by position, so the JSON must hold at most 20 entries.
         for (int i = 0; i < jBlockList.Count; i++)
         {
@@ -119,7 +119,7 @@ public class AI
                     blockList[i] = new BlockBase();
                     break;
                 case "IfBlock":
-                    var jConditions = jBlock["conditions"] as JsonNode;
+                    var jConditions = jBlock["conditions"];
                     var conditions = new List<string>();
                     foreach(JsonNode condition in jConditions)
                     {

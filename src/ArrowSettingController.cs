@@ -61,7 +61,7 @@ public class ArrowSettingController : MonoBehaviour
 			// Copy the index so each subscription keeps its own value. Capturing index would give
 			// every button the final count.
 			var n = index;
-			button.GetComponent<Button>().OnClickAsObservable().Subscribe(_ => PushSettingArrowButton(n,true));
+			button.OnClickAsObservable().Subscribe(_ => PushSettingArrowButton(n,true));
 			index++;
 		}
 
@@ -69,7 +69,7 @@ public class ArrowSettingController : MonoBehaviour
 		foreach (var button in FalseArrowSettingPanelImageList)
 		{
 			var n = index;
-			button.GetComponent<Button>().OnClickAsObservable().Subscribe(_ => PushSettingArrowButton(n,false));
+			button.OnClickAsObservable().Subscribe(_ => PushSettingArrowButton(n,false));
 			index++;
 		}
 

@@ -29,7 +29,7 @@ public class BattleButtonController : MonoBehaviour {
         for(int i = 0 ; i < cpuList.Count ; ++i)
         {
             GameObject prefab = (GameObject)Resources.Load("Prefabs/Main/QuestPanel");
-            GameObject g = GameObject.Instantiate (prefab as GameObject);
+            GameObject g = GameObject.Instantiate (prefab);
             g.GetComponentInChildren<Text>().text = CPUDataBase.GetInstance().cpuNameList[i];
             g.transform.SetParent(BattleButtonParentPanel.transform, false);
             ButtleButtonList.Add(g.GetComponentInChildren<Button>());

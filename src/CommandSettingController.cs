@@ -504,7 +504,7 @@ public class CommandSettingController : MonoBehaviour
                     }
                     // The index refers to the list built in Init; in the tutorial that list holds
                     // only the enemy_castle attack entry.
-                    actionBlock = ActionStringList[Buffi] as ActionBlock;
+                    actionBlock = ActionStringList[Buffi];
                     Debug.Log(actionBlock.target + ":" + actionBlock.action);
 
                     //ヘルプバトルを遊ぶ処理
@@ -513,7 +513,7 @@ public class CommandSettingController : MonoBehaviour
                         // The help check runs before the detail mode check, so in a help battle a
                         // wrong block is neither placed nor explained. Only action clicks go
                         // through this check; condition clicks never consult it.
-                        if (IsClickHelpBattleCommandBlock((int)CPUDataBase.GetInstance().currentID, actionBlock.target, actionBlock.action) == true)
+                        if (IsClickHelpBattleCommandBlock(CPUDataBase.GetInstance().currentID, actionBlock.target, actionBlock.action) == true)
                         {
                             mainSystem.HidetutorialPanel();
                             mainSystem.ViewBackButton();
