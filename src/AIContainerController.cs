@@ -123,7 +123,6 @@ public class AIContainerController : MonoBehaviour {
             {
                 BlockBase block = AIObject.GetBlockList(i, j);
                 string text = block.GetLabel();
-                if (text == string.Empty) text = string.Empty;
                 ButtonList[i, j].GetComponent<CommandButtonView>().SetText(text);
                 // Only "IfBlock" cells draw branch arrows.
                 if (block.type == "IfBlock")//一旦配置されているコマンドが効果ブロックであれば
@@ -584,7 +583,6 @@ public class AIContainerController : MonoBehaviour {
     public void SetActionBlock(int _y, int _x, ActionBlock _ab)
     {
         string text = _ab.GetLabel();
-        if (text == string.Empty) text = string.Empty;
         ButtonList[_y, _x].GetComponent<CommandButtonView>().SetText(text);
         // An empty label means no action was chosen, so the cell is stored as an empty block.
         if (text == string.Empty)

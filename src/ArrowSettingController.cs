@@ -212,30 +212,27 @@ public class ArrowSettingController : MonoBehaviour
 	//引数の位置のブロックの矢印が注目ブロックを指しているかチェックする
 	private bool IsCconflict(int _y, int _x)
 	{
-		int t_y = _y;
-		int t_x = _x;
-
 		// An off-grid cell holds no block, so it cannot point back.
-		if (IsOutOfRange(t_y, t_x))
+		if (IsOutOfRange(_y, _x))
 		{
 			return false;
 		}
 
 
 		int currentTArrow = aIContainerController.
-			ButtonListContainer[t_y, t_x].currentTrueArrow;
+			ButtonListContainer[_y, _x].currentTrueArrow;
 
 		int currentFArrow = aIContainerController.
-			ButtonListContainer[t_y, t_x].currentFalseArrow;
+			ButtonListContainer[_y, _x].currentFalseArrow;
 
 		// A neighbour with no arrow (-1) resolves to its own cell, and that never equals an
 		// adjacent currentBlock.
-		int[] T_Number = new int[2] { t_y + GetArrow2D(currentTArrow)[0], t_x + GetArrow2D(currentTArrow)[1] };
+		int[] T_Number = new int[2] { _y + GetArrow2D(currentTArrow)[0], _x + GetArrow2D(currentTArrow)[1] };
 		if (currentBlock[0] == T_Number[0] &&　currentBlock[1] == T_Number[1])
 		{
 			return true;
 		}
-		int[] F_Number = new int[2] { t_y + GetArrow2D(currentFArrow)[0], t_x + GetArrow2D(currentFArrow)[1] };
+		int[] F_Number = new int[2] { _y + GetArrow2D(currentFArrow)[0], _x + GetArrow2D(currentFArrow)[1] };
 		if (currentBlock[0] == F_Number[0] && currentBlock[1] == F_Number[1])
 		{
 			return true;

@@ -365,7 +365,6 @@ public class BattleMainSystem : MonoBehaviour
         index--;
         index = Mathf.Clamp(index, 0, turnMax);
 
-        routine = null;
         routine = Drawer(battleController.log);
         // When IsStop is set, the new routine is prepared but not started.
         if (IsStop) return;

@@ -296,8 +296,7 @@ public class Unit :ObjectBase {
         int min = int.Parse(_min.Replace("%", string.Empty));
         int max = int.Parse(_max.Replace("%", string.Empty));
         //値の割合を計算して、比較する。
-        int value = 0;
-        value = GetParsent(_targetObj, _comparison_label_str);
+        int value = GetParsent(_targetObj, _comparison_label_str);
         if (min <= value && value <= max) {
             return true;
         }

@@ -92,22 +92,19 @@ public class CommandButtonContainerController : MonoBehaviour
     //引数の位置のブロックの矢印が自分を指しているかチェックする
     private bool IsCconflict(int _y, int _x, CommandButtonContainerController[,] _buttonListContainerList)
     {
-        int t_y = _y;
-        int t_x = _x;
-
-        if (IsOutOfRange(t_y, t_x))
+        if (IsOutOfRange(_y, _x))
         {
             return false;
         }
 
-        int[] T_Number = new int[2] { t_y + GetArrow2D(_buttonListContainerList[t_y,t_x].currentTrueArrow)[0],
-            t_x + GetArrow2D(_buttonListContainerList[t_y, t_x].currentTrueArrow)[1] };
+        int[] T_Number = new int[2] { _y + GetArrow2D(_buttonListContainerList[_y,_x].currentTrueArrow)[0],
+            _x + GetArrow2D(_buttonListContainerList[_y, _x].currentTrueArrow)[1] };
         if (number[0] == T_Number[0] && number[1] == T_Number[1])
         {
             return true;
         }
-        int[] F_Number = new int[2] { t_y + GetArrow2D(_buttonListContainerList[t_y, t_x].currentFalseArrow)[0],
-            t_x + GetArrow2D(_buttonListContainerList[t_y, t_x].currentFalseArrow)[1] };
+        int[] F_Number = new int[2] { _y + GetArrow2D(_buttonListContainerList[_y, _x].currentFalseArrow)[0],
+            _x + GetArrow2D(_buttonListContainerList[_y, _x].currentFalseArrow)[1] };
         if (number[0] == F_Number[0] && number[1] == F_Number[1])
         {
             return true;

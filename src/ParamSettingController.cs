@@ -113,12 +113,7 @@ public class ParamSettingController : MonoBehaviour {
         ifBlock.conditions[2] = minValue.ToString();
         ifBlock.conditions[3] = maxValue.ToString();
         AIObject.blockList[AIObject.Getlinear(currentBlock[0],currentBlock[1])] = ifBlock.GetCopy(ifBlock.trueArrow,ifBlock.falseArrow);
-        string str = string.Empty;
-        str = ifBlock.GetLabel();
-        if(str == string.Empty)
-        {
-           str = string.Empty;
-        }
+        string str = ifBlock.GetLabel();
 
         aIContainerController.ButtonList[currentBlock[0],currentBlock[1]].GetComponent<CommandButtonView>().SetText(str);
         this.gameObject.SetActive(false);
