@@ -23,9 +23,8 @@ public class AI
 
     private void ReSetBlockList(ref BlockBase[] _blockList)
     {
-        // 20 equals BLOCK_LINE_MAX * BLOCK_ROW_MAX; filling every slot with a plain BlockBase
-        // means no slot is ever null.
-        _blockList = new BlockBase[20];
+        // Filling every slot with a plain BlockBase means no slot is ever null.
+        _blockList = new BlockBase[BLOCK_LINE_MAX * BLOCK_ROW_MAX];
         for (int i = 0; i < _blockList.Length; i++)
         {
             _blockList[i] = new BlockBase();

@@ -47,12 +47,12 @@ public class AIContainerController : MonoBehaviour {
     public void Init(AI _ai)
     {
         AIObject = _ai;
-        ButtonListContainer = new CommandButtonContainerController[4, 5];
-        ButtonList = new Button[4, 5];
+        ButtonListContainer = new CommandButtonContainerController[AI.BLOCK_LINE_MAX, AI.BLOCK_ROW_MAX];
+        ButtonList = new Button[AI.BLOCK_LINE_MAX, AI.BLOCK_ROW_MAX];
         // The arrays must be allocated before SettingBlock fills them. SettingBlock must run
         // before AIView reads them, and EventSetting runs last so that it subscribes to buttons
         // that already exist.
-        SettingBlock(4, 5);
+        SettingBlock(AI.BLOCK_LINE_MAX, AI.BLOCK_ROW_MAX);
         AIView(AIObject);
         EventSetting();
         ViewMovePanel(false);
@@ -117,9 +117,9 @@ public class AIContainerController : MonoBehaviour {
      */
     public void AIView(AI _ai)
     {
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < AI.BLOCK_LINE_MAX; i++)
         {
-            for (int j = 0; j < 5; j++)
+            for (int j = 0; j < AI.BLOCK_ROW_MAX; j++)
             {
                 BlockBase block = AIObject.GetBlockList(i, j);
                 string text = block.GetLabel();
@@ -355,7 +355,7 @@ public class AIContainerController : MonoBehaviour {
     /// </summary>
     bool IsOutOfLine(int _y)
     {
-        if(_y<0 || _y >= 4)
+        if(_y<0 || _y >= AI.BLOCK_LINE_MAX)
         {
             return true;
         }
@@ -367,7 +367,7 @@ public class AIContainerController : MonoBehaviour {
     /// </summary>
     bool IsOutOfRow(int _x)
     {
-        if(_x<0 || _x >= 5)
+        if(_x<0 || _x >= AI.BLOCK_ROW_MAX)
         {
             return true;
         }
@@ -523,7 +523,7 @@ public class AIContainerController : MonoBehaviour {
         {
             int[] tx = new int[] { _position[0] + SurroundIndex[i][0], _position[1] + SurroundIndex[i][1] };
             // The same bounds as IsOutOfRange: rows 0-3 and columns 0-4.
-            if (tx[0] < 0 || tx[0] >= 4 || tx[1] < 0 || tx[1] >= 5)
+            if (tx[0] < 0 || tx[0] >= AI.BLOCK_LINE_MAX || tx[1] < 0 || tx[1] >= AI.BLOCK_ROW_MAX)
             {
                 continue;
             }
@@ -614,7 +614,7 @@ public class AIContainerController : MonoBehaviour {
 
     bool IsOutOfRange(int[] _position)
     {
-        if (_position[0] < 0 || _position[1] < 0 || _position[0] >= 4 || _position[1] >= 5) return true;
+        if (_position[0] < 0 || _position[1] < 0 || _position[0] >= AI.BLOCK_LINE_MAX || _position[1] >= AI.BLOCK_ROW_MAX) return true;
         return false;
     }
 
@@ -628,9 +628,9 @@ public class AIContainerController : MonoBehaviour {
             Debug.Log("tutorial");
             int tutorial_y = 0;//チュートリアル用のコマンドブロックのバインド
             int tutorial_x = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < AI.BLOCK_LINE_MAX; i++)
             {
-                for (int j = 0; j < 5; j++)
+                for (int j = 0; j < AI.BLOCK_ROW_MAX; j++)
                 {
                     // The loop counters are copied per iteration because a C# for-loop variable is
                     // shared by every closure; without the copy each click handler would see the
@@ -683,9 +683,9 @@ public class AIContainerController : MonoBehaviour {
         else
         {
             Debug.Log("not tutorial");
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < AI.BLOCK_LINE_MAX; i++)
             {
-                for (int j = 0; j < 5; j++)
+                for (int j = 0; j < AI.BLOCK_ROW_MAX; j++)
                 {
 
                     int y = i;
@@ -721,9 +721,9 @@ public class AIContainerController : MonoBehaviour {
                         ResetCommandButtonColor();
                         
                         // ResetCommandButtonColor on the line above has just repainted this cell
-                        // by its type, so the yellow selection is painted again here; the value
-                        // equals BLOCK_YELLOW, which ChangeMoveMode compares against.
-                        ButtonList[y, x].GetComponentInChildren<Image>().color = new Color(1f, 1f, 0.78431374f, 1f);
+                        // by its type, so the yellow selection is painted again here; ChangeMoveMode
+                        // compares against BLOCK_YELLOW.
+                        ButtonList[y, x].GetComponentInChildren<Image>().color = BLOCK_YELLOW;
                         PushBlock(y, x);
                     });
                 }
@@ -817,9 +817,9 @@ public class AIContainerController : MonoBehaviour {
 
     void ResetCommandButtonColor()
     {
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < AI.BLOCK_LINE_MAX; i++)
         {
-            for (int j = 0; j < 5; j++)
+            for (int j = 0; j < AI.BLOCK_ROW_MAX; j++)
             {
                 SetButtonListColor(new int[] { i, j });
             }

@@ -202,7 +202,7 @@ public class ArrowSettingController : MonoBehaviour
 	private bool IsOutOfRange(int _y, int _x)
 	{
 		// The grid has 4 rows (y 0–3) and 5 columns (x 0–4).
-		if (_y < 0 || _x < 0 || _y >= 4 || _x >= 5)
+		if (_y < 0 || _x < 0 || _y >= AI.BLOCK_LINE_MAX || _x >= AI.BLOCK_ROW_MAX)
 		{
 			return true;
 		}

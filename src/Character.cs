@@ -185,7 +185,7 @@ public class Unit :ObjectBase {
         // The block grid is 4 rows by 5 columns stored row-major, so cell (i, j) is entry 5*i + j.
         // Stepping past the last row or column ends the walk, keeping the last IfBlock's target
         // with "wait".
-        while (flg && i < 4 && j < 5) {
+        while (flg && i < AI.BLOCK_LINE_MAX && j < AI.BLOCK_ROW_MAX) {
             hangingUpPreventionCount--;
             if (hangingUpPreventionCount <= 0) {
                 target_str = string.Empty;
@@ -193,7 +193,7 @@ public class Unit :ObjectBase {
                 flg = false;
                 break;
             }
-            var tmp2 = tmp[(5 * i ) + j];
+            var tmp2 = tmp[(AI.BLOCK_ROW_MAX * i) + j];
 
             switch (tmp2["type"].Get<string>()) {
                 case "BlockBase":

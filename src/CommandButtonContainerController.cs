@@ -82,7 +82,7 @@ public class CommandButtonContainerController : MonoBehaviour
     //引数が範囲外ならTrueを返す
     private bool IsOutOfRange(int _y, int _x)
     {
-        if(_y < 0 || _x < 0 || _y >= 4 || _x >= 5)
+        if(_y < 0 || _x < 0 || _y >= AI.BLOCK_LINE_MAX || _x >= AI.BLOCK_ROW_MAX)
         {
             return true;
         }
