@@ -379,63 +379,63 @@ public class AIContainerController : MonoBehaviour {
      */
     void MoveArrowFromBlock(int[] _position,int[] _direction,ref IfBlock _ib)
     {
-        int[] Atemp = new int[] { _ib.trueArrow[0], _ib.trueArrow[1] };
-        int[] Btemp = new int[] { _ib.falseArrow[0], _ib.falseArrow[1] };
+        int[] nextTrueArrow = new int[] { _ib.trueArrow[0], _ib.trueArrow[1] };
+        int[] nextFalseArrow = new int[] { _ib.falseArrow[0], _ib.falseArrow[1] };
         if (IsOutOfRange(new int[] { _position[0] + _ib.trueArrow[0], _position[1] + _ib.trueArrow[1] }))
         {
             //一時的ないち
-            Atemp = new int[] { _ib.trueArrow[0], _ib.trueArrow[1] };
+            nextTrueArrow = new int[] { _ib.trueArrow[0], _ib.trueArrow[1] };
         }
         else
         {
-            BlockBase when_empty = AIObject.GetBlockList(_position[0] + _ib.trueArrow[0], _position[1] + _ib.trueArrow[1]);
-            if(when_empty.type != "BlockBase")
+            BlockBase pointedBlock = AIObject.GetBlockList(_position[0] + _ib.trueArrow[0], _position[1] + _ib.trueArrow[1]);
+            if(pointedBlock.type != "BlockBase")
             {
                 // When the arrow's target cell holds a block, the move direction is subtracted so
                 // the arrow keeps pointing at that cell from the new position; for example, true
                 // arrow {0,1} moved by {0,1} gives {0,0}.
-                Atemp = new int[] { _ib.trueArrow[0]-_direction[0], _ib.trueArrow[1]-_direction[1] };
+                nextTrueArrow = new int[] { _ib.trueArrow[0]-_direction[0], _ib.trueArrow[1]-_direction[1] };
             }
             // A zero offset would point at the block itself, so it falls back to right {0,1} here
             // and to down {1,0} for the false branch.
-            if(Atemp[0] == 0 && Atemp[1] == 0)
+            if(nextTrueArrow[0] == 0 && nextTrueArrow[1] == 0)
             {
-                Atemp = new int[] { 0, 1 };
+                nextTrueArrow = new int[] { 0, 1 };
             }
-            Debug.Log("nextTrueArrow:" + Atemp[0] + "," + Atemp[1]);
+            Debug.Log("nextTrueArrow:" + nextTrueArrow[0] + "," + nextTrueArrow[1]);
         }
         if (IsOutOfRange(new int[] { _position[0] + _ib.falseArrow[0], _position[1] + _ib.falseArrow[1] }))
         {
             //一時的なち
             //設定場所を外しているので
-            Btemp = new int[] { _ib.falseArrow[0], _ib.falseArrow[1] };
+            nextFalseArrow = new int[] { _ib.falseArrow[0], _ib.falseArrow[1] };
         }
         else
         {
-            BlockBase when_empty = AIObject.GetBlockList(_position[0] + _ib.falseArrow[0], _position[1] + _ib.falseArrow[1]);
-            if (when_empty.type != "BlockBase")
+            BlockBase pointedBlock = AIObject.GetBlockList(_position[0] + _ib.falseArrow[0], _position[1] + _ib.falseArrow[1]);
+            if (pointedBlock.type != "BlockBase")
             {
-                Btemp = new int[] { _ib.falseArrow[0] - _direction[0], _ib.falseArrow[1] - _direction[1] };
+                nextFalseArrow = new int[] { _ib.falseArrow[0] - _direction[0], _ib.falseArrow[1] - _direction[1] };
             }
-            if (Btemp[0] == 0 && Btemp[1] == 0)
+            if (nextFalseArrow[0] == 0 && nextFalseArrow[1] == 0)
             {
-                Btemp = new int[] { 1, 0 };
+                nextFalseArrow = new int[] { 1, 0 };
             }
         }
         // Each component is clamped to -1..1 so that the offset names a neighbouring cell; for
         // example, {0,2} becomes {0,1}.
-        for(int i = 0; i < Atemp.Length; i++)
+        for(int i = 0; i < nextTrueArrow.Length; i++)
         {
-            if (Mathf.Abs(Atemp[i]) > 1)
+            if (Mathf.Abs(nextTrueArrow[i]) > 1)
             {
-                Atemp[i] = (int)Mathf.Sign(Atemp[i]);
+                nextTrueArrow[i] = (int)Mathf.Sign(nextTrueArrow[i]);
             }
-            if(Mathf.Abs(Btemp[i]) > 1)
+            if(Mathf.Abs(nextFalseArrow[i]) > 1)
             {
-                Btemp[i] = (int)Mathf.Sign(Btemp[i]);
+                nextFalseArrow[i] = (int)Mathf.Sign(nextFalseArrow[i]);
             }
         }
-        _ib.SetArrow(Atemp, Btemp);
+        _ib.SetArrow(nextTrueArrow, nextFalseArrow);
     }
 
     void MoveArrowToBlock(int[] _position,int[] _direction)
@@ -454,50 +454,50 @@ public class AIContainerController : MonoBehaviour {
         };
         for (int i = 0; i < SurroundIndex.Count; i++)
         {
-            int[] tx = new int[] { _position[0] + SurroundIndex[i][0], _position[1] + SurroundIndex[i][1] };
-            if (IsOutOfRange(tx))
+            int[] neighbour = new int[] { _position[0] + SurroundIndex[i][0], _position[1] + SurroundIndex[i][1] };
+            if (IsOutOfRange(neighbour))
             {
                 continue;
             }
-            BlockBase block = AIObject.GetBlockList(tx[0], tx[1]);
+            BlockBase block = AIObject.GetBlockList(neighbour[0], neighbour[1]);
             if (block.type != "IfBlock")
             {
                 continue;
             }
             IfBlock ifBlock = (IfBlock)block;
-            int[] TAt = new int[] { tx[0] + ifBlock.trueArrow[0], tx[1] + ifBlock.trueArrow[1] };
-            int[] TBt = new int[] { tx[0] + ifBlock.falseArrow[0], tx[1] + ifBlock.falseArrow[1] };
-            int[] Ar = new int[] { ifBlock.trueArrow[0], ifBlock.trueArrow[1] };
-            int[] Br = new int[] { ifBlock.falseArrow[0], ifBlock.falseArrow[1] };
-            if (TAt[0] == _position[0] && TAt[1] == _position[1])
+            int[] trueEnd = new int[] { neighbour[0] + ifBlock.trueArrow[0], neighbour[1] + ifBlock.trueArrow[1] };
+            int[] falseEnd = new int[] { neighbour[0] + ifBlock.falseArrow[0], neighbour[1] + ifBlock.falseArrow[1] };
+            int[] trueArrow = new int[] { ifBlock.trueArrow[0], ifBlock.trueArrow[1] };
+            int[] falseArrow = new int[] { ifBlock.falseArrow[0], ifBlock.falseArrow[1] };
+            if (trueEnd[0] == _position[0] && trueEnd[1] == _position[1])
             {
                 // A neighbouring IfBlock whose arrow ended at _position has that arrow shifted by
                 // the move direction. The result is clamped below to a neighbour offset, so {0,1}
                 // plus {0,1} becomes {0,1}.
-                Ar[0] += _direction[0];
-                Ar[1] += _direction[1];
+                trueArrow[0] += _direction[0];
+                trueArrow[1] += _direction[1];
             }
-            if (TBt[0] == _position[0] && TBt[1] == _position[1])
+            if (falseEnd[0] == _position[0] && falseEnd[1] == _position[1])
             {
-                Br[0] += _direction[0];
-                Br[1] += _direction[1];
+                falseArrow[0] += _direction[0];
+                falseArrow[1] += _direction[1];
             }
-            for (int j = 0; j < Ar.Length; j++)
+            for (int j = 0; j < trueArrow.Length; j++)
             {
-                if (Mathf.Abs(Ar[j]) > 1)
+                if (Mathf.Abs(trueArrow[j]) > 1)
                 {
-                    Ar[j] = (int)Mathf.Sign(Ar[j]);
+                    trueArrow[j] = (int)Mathf.Sign(trueArrow[j]);
                 }
-                if (Mathf.Abs(Br[j]) > 1)
+                if (Mathf.Abs(falseArrow[j]) > 1)
                 {
-                    Br[j] = (int)Mathf.Sign(Br[j]);
+                    falseArrow[j] = (int)Mathf.Sign(falseArrow[j]);
                 }
             }
-            ifBlock.SetArrow(Ar, Br);
-            ButtonListContainer[tx[0], tx[1]].SetNewArrow(GetArrowLiner(Ar), true, ButtonListContainer);
-            ButtonListContainer[tx[0], tx[1]].SetNewArrow(GetArrowLiner(Br), false, ButtonListContainer);
+            ifBlock.SetArrow(trueArrow, falseArrow);
+            ButtonListContainer[neighbour[0], neighbour[1]].SetNewArrow(GetArrowLiner(trueArrow), true, ButtonListContainer);
+            ButtonListContainer[neighbour[0], neighbour[1]].SetNewArrow(GetArrowLiner(falseArrow), false, ButtonListContainer);
             // The changed arrows are written back to the AI as well as redrawn.
-            AIObject.SetIfBlock(tx[0], tx[1], ifBlock);
+            AIObject.SetIfBlock(neighbour[0], neighbour[1], ifBlock);
         }
     }
 
@@ -521,27 +521,27 @@ public class AIContainerController : MonoBehaviour {
         };
         for (int i = 0; i < SurroundIndex.Count; i++)
         {
-            int[] tx = new int[] { _position[0] + SurroundIndex[i][0], _position[1] + SurroundIndex[i][1] };
+            int[] neighbour = new int[] { _position[0] + SurroundIndex[i][0], _position[1] + SurroundIndex[i][1] };
             // The same bounds as IsOutOfRange: rows 0-3 and columns 0-4.
-            if (tx[0] < 0 || tx[0] >= AI.BLOCK_LINE_MAX || tx[1] < 0 || tx[1] >= AI.BLOCK_ROW_MAX)
+            if (neighbour[0] < 0 || neighbour[0] >= AI.BLOCK_LINE_MAX || neighbour[1] < 0 || neighbour[1] >= AI.BLOCK_ROW_MAX)
             {
                 continue;
             }
-            BlockBase nextBlock = AIObject.GetBlockList(tx[0], tx[1]);
+            BlockBase nextBlock = AIObject.GetBlockList(neighbour[0], neighbour[1]);
             if (nextBlock.type != "IfBlock")
             {
                 continue;
             }
             IfBlock ib = (IfBlock)nextBlock;
-            int[] At = new int[] { tx[0] + ib.trueArrow[0], tx[1] + ib.trueArrow[1] };
-            int[] Bt = new int[] { tx[0] + ib.falseArrow[0], tx[1] + ib.falseArrow[1] };
+            int[] trueEnd = new int[] { neighbour[0] + ib.trueArrow[0], neighbour[1] + ib.trueArrow[1] };
+            int[] falseEnd = new int[] { neighbour[0] + ib.falseArrow[0], neighbour[1] + ib.falseArrow[1] };
             // Both branches of one neighbour can end here, which adds two entries. The list is
             // empty when no arrow points at _position.
-            if (At[0] == _position[0] && At[1] == _position[1])
+            if (trueEnd[0] == _position[0] && trueEnd[1] == _position[1])
             {
                 endPositionList.Add(new int[] { ib.trueArrow[0], ib.trueArrow[1] });
             }
-            if (Bt[0] == _position[0] && Bt[1] == _position[1])
+            if (falseEnd[0] == _position[0] && falseEnd[1] == _position[1])
             {
                 endPositionList.Add(new int[] { ib.falseArrow[0], ib.falseArrow[1] });
             }

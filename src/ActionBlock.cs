@@ -98,17 +98,17 @@ public class ActionBlock : BlockBase
             {"mp_up","待機" },
             {"wait","待機" },
         };
-        string temp=string.Empty;
+        string label=string.Empty;
         if (target == "self" || (target == "enemy" && action == "attack"))
         {
-            temp = actionDic[action];
+            label = actionDic[action];
         }
         else
         {     
-            temp = targetDic[target] + "\n" + actionDic[action];
+            label = targetDic[target] + "\n" + actionDic[action];
         }
         
         // ToUpper changes only Latin letters, so the Japanese labels come through as they are.
-        return temp.ToUpper();
+        return label.ToUpper();
     }
 }

@@ -84,14 +84,14 @@ public class ArrowSettingController : MonoBehaviour
 		AIObject = _ai;
 	}
 
-	private void PushSettingArrowButton(int _n, bool _fag)
+	private void PushSettingArrowButton(int _n, bool _flag)
 	{
 		Debug.Log("PushSettingArrowButton");
 
 		// The container is updated first so the redraw and the copy into the AI below read the new
 		// arrow.
 		aIContainerController.
-			ButtonListContainer[currentBlock[0], currentBlock[1]].SetNewArrow(_n, _fag, aIContainerController.ButtonListContainer);
+			ButtonListContainer[currentBlock[0], currentBlock[1]].SetNewArrow(_n, _flag, aIContainerController.ButtonListContainer);
 
 		SettingArrowAlpha();
 

@@ -102,12 +102,12 @@ public class CPUDataBase : MonoBehaviour
         for (int i = 0; i < cpuList.Count; i++)
         {
             // Slots that were never saved fall back to the built-in program.
-            string temp = PlayerPrefs.GetString(AI_KEY + i, cpuList[i]);
+            string entry = PlayerPrefs.GetString(AI_KEY + i, cpuList[i]);
             // Formats each slot as a quoted line in the same shape as a cpuList entry: {"a":1}
             // becomes "{\"a\":1}",\n.
-            temp = temp.Replace("\"", "\\\"");
-            temp = "\"" + temp + "\",\n";
-            addList += temp;
+            entry = entry.Replace("\"", "\\\"");
+            entry = "\"" + entry + "\",\n";
+            addList += entry;
         }
         Debug.Log(addList);
         PlayerPrefs.Save();

@@ -171,7 +171,7 @@ public class Unit :ObjectBase {
         //ブロック配置を二次元で所得する
         //ブロック配置はx,y座標によって参照される
 
-        JsonNode tmp = AIJson["blockList"];
+        JsonNode blockList = AIJson["blockList"];
 
         int i = 0;
         int j = 0;
@@ -193,26 +193,26 @@ public class Unit :ObjectBase {
                 flg = false;
                 break;
             }
-            var tmp2 = tmp[(AI.BLOCK_ROW_MAX * i) + j];
+            var block = blockList[(AI.BLOCK_ROW_MAX * i) + j];
 
-            switch (tmp2["type"].Get<string>()) {
+            switch (block["type"].Get<string>()) {
                 case "BlockBase":
                     break;
 
                 case "IfBlock":
                     //ifブロック
                     //targetで対象を指定
-                    target_str = tmp2["target"].Get<string>();
+                    target_str = block["target"].Get<string>();
 
-                    JsonNode actionArrayNode = tmp2["conditions"];
+                    JsonNode actionArrayNode = block["conditions"];
 
                     int[] arrowXY = new int[2];
                     if (Comparison(_fieldMap, target_str, actionArrayNode)) {
-                        arrowXY[0] = (int)tmp2["trueArrow"][0].Get<long>();
-                        arrowXY[1] = (int)tmp2["trueArrow"][1].Get<long>();
+                        arrowXY[0] = (int)block["trueArrow"][0].Get<long>();
+                        arrowXY[1] = (int)block["trueArrow"][1].Get<long>();
                     } else {
-                        arrowXY[0] = (int)tmp2["falseArrow"][0].Get<long>();
-                        arrowXY[1] = (int)tmp2["falseArrow"][1].Get<long>();
+                        arrowXY[0] = (int)block["falseArrow"][0].Get<long>();
+                        arrowXY[1] = (int)block["falseArrow"][1].Get<long>();
                     }
 
                     // An arrow of (0,0) ends the turn with target "none". That resolves to null,
@@ -236,9 +236,9 @@ public class Unit :ObjectBase {
                 //actionブロック
                 case "ActionBlock":
                     //targetで対象を指定
-                    target_str = tmp2["target"].Get<string>();
-                    actionString = tmp2["action"].Get<string>();
-                    consumptionMp = (int)tmp2["mp"].Get<long>();
+                    target_str = block["target"].Get<string>();
+                    actionString = block["action"].Get<string>();
+                    consumptionMp = (int)block["mp"].Get<long>();
                     // An attack, or a "castle" target, costs double: a block with mp 5 then costs
                     // 10.
                     if (target_str == "castle" || actionString == "attack") {
@@ -518,7 +518,7 @@ public class Unit :ObjectBase {
         if (target == null) {
             return;
         }
-        string str = string.Empty;
+        string targetAction = string.Empty;
 
         // obj is null when the target is the timer, which a walk that leaves the grid after a
         // timer condition keeps; its action is then "wait", which does not use obj.
@@ -527,33 +527,33 @@ public class Unit :ObjectBase {
             case "Unit":
                 // Guard counts only if the target's action is already "guard" when this runs, so
                 // both units should select before either performs.
-                str= ((Unit)obj).action;
+                targetAction= ((Unit)obj).action;
                 break;
         }
 
-        int tmp = 0;
+        int amount = 0;
 
         switch (action) {
             case "attack":
                 MpConsumption(action);
-                tmp = at;
+                amount = at;
                 //ガード中のユニットはダメージを9割軽減。
-                if (obj.GetType().ToString() == "Unit" && str == "guard") {
+                if (obj.GetType().ToString() == "Unit" && targetAction == "guard") {
                     // This keeps 10% of at, truncated: at 25 deals 3. The result is 0 only when at
                     // is 0, so guarded damage is at least 1.
-                    tmp = tmp - ((tmp * 90) / 100);
-                    if( tmp == 0) {
-                        tmp = 1;
+                    amount = amount - ((amount * 90) / 100);
+                    if( amount == 0) {
+                        amount = 1;
                     }
                 }
 
-                obj.OnDamage(tmp);
+                obj.OnDamage(amount);
                 break;
 
             case "heal":
                 MpConsumption(action);
-                tmp = at * 2;
-                obj.HitPointsFunc(tmp, "up");
+                amount = at * 2;
+                obj.HitPointsFunc(amount, "up");
                 break;
 
             case "guard":
@@ -568,14 +568,14 @@ public class Unit :ObjectBase {
             case "at_up":
                 MpConsumption(action);
                 // The 15% boost truncates: at 20 gives 3, and at below 7 gives 0.
-                tmp = at * 15 / 100;
-                obj.ATFunc(tmp, "up");
+                amount = at * 15 / 100;
+                obj.ATFunc(amount, "up");
                 break;
 
             case "diff_up":
                 MpConsumption(action);
-                tmp = 5;
-                obj.DiffFunc(tmp,"up");
+                amount = 5;
+                obj.DiffFunc(amount,"up");
                 break;
             case "mp0":
                 //ダメージ受けてMP-

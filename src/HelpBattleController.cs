@@ -29,8 +29,8 @@ public class HelpBattleController : MonoBehaviour
         {
             // Copies the loop index so each subscription captures its own value instead of the
             // shared i.
-            int temp = i;
-            BattleButton[i].OnClickAsObservable().Subscribe(_=> { PushBattleButton(temp); });
+            int n = i;
+            BattleButton[i].OnClickAsObservable().Subscribe(_=> { PushBattleButton(n); });
         }
     }
 
